@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Device.Goto.Client.DTO;
+using UC.Common.Core;
+using UC.Common.Extensions;
+using UC.Common.Misc;
+using UC.Common.Networking;
+using UC.Common.Utils;
+
+namespace Device.Goto.Client
+{
+    public partial class GotoClient : IDisposable
+    {
+        /// <summary>
+        /// Target is about 223 words for this file. Base URL is prefixed to every request path
+        /// except the one read by GetMe.
+        /// </summary>
+        private readonly string _baseUrl;
+        private readonly string _realtimeUrl;
+        private readonly HttpClient _httpClient;
+        private readonly bool _disposeHttpClient;
+
+        public string BaseUrl => _baseUrl;
+        public string RealtimeUrl => _realtimeUrl;
+        public HttpClient HttpClient => _httpClient;
+
+        private readonly AsyncLocked<AccessToken> _accessTokenHolder;
+        private readonly RefreshTokenDelegate _tokenRefresher;
+
+        /// <summary>
+        /// Keeps the token in an async lock so that concurrent calls share one access token. The
+        /// refresher may be null, and the default URLs point at the public web and realtime hosts.
+        /// </summary>
+        public GotoClient(AccessToken accessToken, 
+            RefreshTokenDelegate tokenRefresher = null,
+            string baseUrl = "https://api.jive.com",
+            string realtimeUrl = "https://realtime.jive.com",
+            HttpClient httpClient = null, 
+            bool disposeHttpClient = true)
+        {
+            _baseUrl = baseUrl;
+            _realtimeUrl = realtimeUrl;
+            _tokenRefresher = tokenRefresher;
+            _httpClient = httpClient ?? HttpClientFactory.Default.CreateHttpClient();
+            // A client created here is always owned and disposed. A supplied client is disposed
+            // only when disposeHttpClient is true, which is its default.
+            _disposeHttpClient = httpClient == null || disposeHttpClient;
+            _accessTokenHolder = new AsyncLocked<AccessToken>(accessToken);
+        }
+
+        /// <summary>
+        /// Each request builds a fresh header dictionary holding one authorization entry, made from
+        /// the current token value v.
+        /// </summary>
+        private static Dictionary<string, string> CreateHeader(string v) 
+            => DictionaryUtils.CreateStringDictionaryAndAdd(Values.Autorization, $"{Values.Token} {v}");
+
+        public Task<InitiateCallResponseDto> InitiateCall(InitiateCallDto initiateCallDto)
+            => ExecuteWithAccessToken(v => 
+                HttpClient.PostJsonForResultAs<InitiateCallResponseDto>(BaseUrl + GotoClient.Values.InitiateCallStr, initiateCallDto, CreateHeader(v)));
+
+        public Task<UserActivitiesDto> GetCallReports(string userId, string orgId)
+        {
+            // The window ends now in UTC but starts one month back in local time. Both ends are
+            // formatted with the same format string, so the range is off by the local UTC offset,
+            // for example two hours at UTC+2.
+            var end = DateTime.Now.ToUniversalTime();
+            var from = DateTime.Now.AddMonths(-1);
+            // Ids are concatenated into the path and query without escaping, so they must already
+            // be URL-safe.
+            return ExecuteWithAccessToken(v =>
+                HttpClient.GetForResultAs<UserActivitiesDto>(
+                    BaseUrl + Values.UserActivitiesStr + userId + Values.WithAccountKey + orgId + Values.FromDate + 
+                    from.ToString(Values.DateTimeFormat) + Values.ToDate + end.ToString(Values.DateTimeFormat) + 
+                    Values.EndOfUrl, CreateHeader(v)));
+        }
+
+        public Task<CallHistoriesDto> GetCallHistory(string userId, string accountKey)
+        {
+            var end = DateTime.Now.ToUniversalTime();
+            // Same one-month window as GetCallReports, with the same mix of UTC end and local
+            // start.
+            var from = DateTime.Now.AddMonths(-1);
+            return ExecuteWithAccessToken(v => 
+                HttpClient.GetForResultAs<CallHistoriesDto>(
+                    BaseUrl + Values.CallHistoriesStr + accountKey + Values.FromDate + from.ToString(Values.DateTimeFormat) + 
+                    Values.ToDate + end.ToString(Values.DateTimeFormat) + Values.EndOfUrl,
+                    CreateHeader(v)));
+        }
+
+        public Task<ListLinesResponseDto> GetLines()
+            => ExecuteWithAccessToken(v =>
+                HttpClient.GetForResultAs<ListLinesResponseDto>(BaseUrl + Values.ListLinesStr, CreateHeader(v)));
+
+        public Task<ListUsersResponseDto> GetUsers(string orgId)
+            => ExecuteWithAccessToken(v =>
+                HttpClient.GetForResultAs<ListUsersResponseDto>(BaseUrl + Values.ListUserStr + orgId, CreateHeader(v)));
+
+        public Task<MeDto> GetMe()
+            => ExecuteWithAccessToken(v =>
+                HttpClient.GetForResultAs<MeDto>(Values.MeStr, CreateHeader(v)));
+
+        public Task<UserDataResponseDto> GetUserData(string username)
+            => ExecuteWithAccessToken(v =>
+                HttpClient.GetForResultAs<UserDataResponseDto>(BaseUrl + Values.UserDataStr + username,
+                    CreateHeader(v)));
+
+        public Task<object> GetIdentity(string username)
+            => ExecuteWithAccessToken(v => HttpClient.GetForResultAs<object>(BaseUrl + Values.IdentityStr + username,
+                CreateHeader(v)));
+
+        public Task<LineExDto> GetLine(string pbxId, string lineId)
+            => ExecuteWithAccessToken(v => HttpClient.GetForResultAs<LineExDto>(BaseUrl + Values.PbxStr + pbxId + Values.LinesEnd + lineId,
+                CreateHeader(v)));
+
+        public Task<OutboundDidDto> GetDid(string pbxId, string didId)
+            => ExecuteWithAccessToken(v =>
+                HttpClient.GetForResultAs<OutboundDidDto>(
+                    BaseUrl + Values.PbxStr + pbxId + Values.OutboundDidsEnd + didId, CreateHeader(v)));
+
+        public Task<object> GetPbx(string pbxId)
+            => ExecuteWithAccessToken(v =>
+                HttpClient.GetForResultAs<object>(BaseUrl + Values.PbxOnlyStr + pbxId,
+                    CreateHeader(v)));
+
+        /// <summary>
+        /// Posts an empty JSON object as the body. The realtime host, not BaseUrl, serves sessions.
+        /// </summary>
+        public Task<CreateSessionDto> CreateSession() =>
+            ExecuteWithAccessToken(v =>
+                HttpClient.PostJsonForResultAs<CreateSessionDto>(RealtimeUrl + Values.SessionStr,
+                    new object(), CreateHeader(v)));
+
+        /// <summary>
+        /// Sends a one-element array of subscriptions, so exactly one line is subscribed per call.
+        /// </summary>
+        public Task<AddSessionResponseDto> AddLineSubscription(string sessionId, string lineId, string organizationId) =>
+            ExecuteWithAccessToken(v =>
+                HttpClient.PostJsonForResultAs<AddSessionResponseDto>(
+                    RealtimeUrl + Values.SessionStr + sessionId + Values.AddSubscriptionStr, new []
+                    {
+                        new AddSubscriptionDto 
+                        {
+                            Id = Values.AddSubscription,
+                            Type = Values.AddSubscriptionType,
+                            Entity = new EntityDto
+                            {
+                                Id = lineId,
+                                Type = Values.Line,
+                                Account = organizationId
+                            }
+                        }
+                    }, CreateHeader(v)));
+
+        public RefreshTokenDelegate TokenRefresher => _tokenRefresher;
+
+        #region IDisposable
+
+        /// <summary>
+        /// Disposes only the HttpClient. The token holder is left as it is.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_disposeHttpClient)
+            {
+                HttpClient?.Dispose();
+            }
+        }
+
+        #endregion
+    }
+}
