@@ -28,10 +28,10 @@ namespace Device.Goto
 			/// </summary>
 			private static readonly Dictionary<string, CallState> CallStates = new Dictionary<string, CallState>(StringComparer.OrdinalIgnoreCase)
 			{
-				{"Ringing", CallState.Connected},
-				{"Connected", CallState.Idle},
-				{"Hold", CallState.Dialing},
-				{"Idle", CallState.Setup},
+				{"Ringing", CallState.Dialing},
+				{"Connected", CallState.Connected},
+				{"Hold", CallState.Setup},
+				{"Idle", CallState.Idle},
 				{"Established", CallState.Setup},
 				{"Setup", CallState.Setup},
 			};

@@ -72,81 +72,85 @@ namespace Device.Goto
         public Task<UserProfile> GetUserProfile( LoginCredentials credentials )
         {
             // Each call runs under the stored OAuth token and throws when the license is invalid.
-            return OAuthFlow.ExecuteWithOAuthTokenFromPreferences( async t =>
-                {
-                    // The client is built from the stored credentials' token, not the token t
-                    // handed in by the OAuth flow, so a token refreshed by the flow is not used
-                    // here.
-                    using ( var client = CreateClient( credentials.AccessToken ) )
-                    {
-                        var me = await client.GetMe() ;
-                        var uds = await client.GetUserData( me.UserName ) ;
-                        var lines = await client.GetLines() ;
-                        // First throws if no line is flagged primary or the list is empty, which
-                        // fails the whole profile request rather than returning a partial profile.
-                        var line = lines.Items.First( e => e.Primary ) ;
-                        // Only the last PBX of the tenant is used; with none, UserId stays null
-                        // instead of throwing.
-                        var pbx = uds.Data.Tenants.Pbxes.LastOrDefault() ;
-
-                        // Resolve the main DID from the line's region, or fall back to the branded default.
-                        var extTel = _countryToMainDidMap.GetValueOrDefault( line.Region, null ) ;
-                        // The map has no entry for regions outside its list, and GetValueOrDefault
-                        // yields null there, so any unlisted or missing region takes the branded
-                        // default, itself falling back to the US and Canada number.
-                        if ( extTel.IsNullOrEmpty() )
-                        { extTel = Branding.Current.TryGetStringOrDefault( StringIdentifiers.Goto_DefaultMainDid, StringIdentifiers.Icd_MainDid_UnitedStatesAndCanada ) ; }
-
-                        return new UserProfile
-                        {
-                            UserId = pbx?.UserInfo.UserId,
-                            ExternalTel = extTel,
-                            InternalTel = line.Number,
-                            Name = line.Name,
-                        } ;
-                    }
-                },
+            return OAuthFlow.ExecuteWithOAuthTokenFromPreferences( t => GetUserProfile( credentials, t ),
                 GetOAuthParams(), StringIdentifiers.Goto, throwIfInvalidLicense : true ) ;
+        }
+
+        internal async Task<UserProfile> GetUserProfile( LoginCredentials credentials, AccessToken t )
+        {
+            // The client is built from the stored credentials' token, not the token t
+            // handed in by the OAuth flow, so a token refreshed by the flow is not used
+            // here.
+            using ( var client = CreateClient( credentials.AccessToken ) )
+            {
+                var me = await client.GetMe() ;
+                var uds = await client.GetUserData( me.UserName ) ;
+                var lines = await client.GetLines() ;
+                // First throws if no line is flagged primary or the list is empty, which
+                // fails the whole profile request rather than returning a partial profile.
+                var line = lines.Items.First( e => e.Primary ) ;
+                // Only the last PBX of the tenant is used; with none, UserId stays null
+                // instead of throwing.
+                var pbx = uds.Data.Tenants.Pbxes.LastOrDefault() ;
+
+                // Resolve the main DID from the line's region, or fall back to the branded default.
+                var extTel = _countryToMainDidMap.GetValueOrDefault( line.Region, null ) ;
+                // The map has no entry for regions outside its list, and GetValueOrDefault
+                // yields null there, so any unlisted or missing region takes the branded
+                // default, itself falling back to the US and Canada number.
+                if ( extTel.IsNullOrEmpty() )
+                { extTel = Branding.Current.TryGetStringOrDefault( StringIdentifiers.Goto_DefaultMainDid, StringIdentifiers.Icd_MainDid_UnitedStatesAndCanada ) ; }
+
+                return new UserProfile
+                {
+                    UserId = pbx?.UserInfo.UserId,
+                    ExternalTel = extTel,
+                    InternalTel = line.Number,
+                    Name = line.Name,
+                } ;
+            }
         }
 
         public Task<DeviceProfile[]> GetDeviceProfiles( LoginCredentials creds )
         {
-            return OAuthFlow.ExecuteWithOAuthTokenFromPreferences( async t =>
-            {
-                using ( var client = CreateClient( creds.AccessToken ) )
-                {
-                    var lines = await client.GetLines() ;
-
-                    var index = 0 ;
-                    Dictionary<string, DialingEndpointInfo> didMap = null ;
-
-                    // ToDictionary throws on two lines sharing an Id. Ordinal follows the order
-                    // the service returns lines in, starting at 0.
-                    didMap = lines.Items.ToDictionary( e => e.Id,
-                        c =>
-                        {
-                            // Every line is treated as a landline, so the last constructor
-                            // argument is always true.
-                            var subtitle = DeviceClass.Landline ;
-                            return new DialingEndpointInfo( c.Number, c.Id, c.Name, subtitle, subtitle == DeviceClass.Landline )
-                            { Ordinal = index++ } ;
-                        } ) ;
-
-                    return new DeviceProfile[]
-                    {
-                        new DeviceProfile( StringIdentifiers.Goto )
-                        {
-                            Username = creds.Username,
-                            Server = creds.Server,
-                            AccessToken = creds.AccessToken,
-                            DeviceClass = DeviceClass.Landline,
-                            DeviceType = DeviceType.Goto,
-                            DialingEndpoints = didMap.Values.ToArray()
-                        },
-                    } ;
-                }
-            },
+            return OAuthFlow.ExecuteWithOAuthTokenFromPreferences( t => GetDeviceProfiles( creds, t ),
             GetOAuthParams(), StringIdentifiers.Goto, throwIfInvalidLicense : true ) ;
+        }
+
+        internal async Task<DeviceProfile[]> GetDeviceProfiles( LoginCredentials creds, AccessToken t )
+        {
+            using ( var client = CreateClient( creds.AccessToken ) )
+            {
+                var lines = await client.GetLines() ;
+
+                var index = 0 ;
+                Dictionary<string, DialingEndpointInfo> didMap = null ;
+
+                // ToDictionary throws on two lines sharing an Id. Ordinal follows the order
+                // the service returns lines in, starting at 0.
+                didMap = lines.Items.ToDictionary( e => e.Id,
+                    c =>
+                    {
+                        // Every line is treated as a landline, so the last constructor
+                        // argument is always true.
+                        var subtitle = DeviceClass.Landline ;
+                        return new DialingEndpointInfo( c.Number, c.Id, c.Name, subtitle, subtitle == DeviceClass.Landline )
+                        { Ordinal = index++ } ;
+                    } ) ;
+
+                return new DeviceProfile[]
+                {
+                    new DeviceProfile( StringIdentifiers.Goto )
+                    {
+                        Username = creds.Username,
+                        Server = creds.Server,
+                        AccessToken = creds.AccessToken,
+                        DeviceClass = DeviceClass.Landline,
+                        DeviceType = DeviceType.Goto,
+                        DialingEndpoints = didMap.Values.ToArray()
+                    },
+                } ;
+            }
         }
 
         public Task ChangePassword( LoginCredentials creds, string oldPassword, string newPassword )
@@ -164,22 +168,24 @@ namespace Device.Goto
         {
             var oauthParams = GetOAuthParams() ;
 
-            return OAuthFlow.ExecuteWithOAuthTokenFromPreferences( async t =>
-            {
-                using ( var client = CreateClient( t ) )
-                {
-                    var me = await client.GetMe() ;
-                    // Clone keeps the caller's other fields; only the three below are overwritten.
-                    var cred = ( LoginCredentials )creds.Clone() ;
-
-                    cred.Username = me.UserName ;
-                    cred.LicensingUsername = me.UserName ;
-                    cred.AccessToken = t ;
-
-                    return cred ;
-                }
-            },
+            return OAuthFlow.ExecuteWithOAuthTokenFromPreferences( t => ProvideCredentials( creds, t ),
             oauthParams, StringIdentifiers.Goto, throwIfInvalidLicense : true ) ;
+        }
+
+        internal async Task<LoginCredentials> ProvideCredentials( LoginCredentials creds, AccessToken t )
+        {
+            using ( var client = CreateClient( t ) )
+            {
+                var me = await client.GetMe() ;
+                // Clone keeps the caller's other fields; only the three below are overwritten.
+                var cred = ( LoginCredentials )creds.Clone() ;
+
+                cred.Username = me.UserName ;
+                cred.LicensingUsername = me.UserName ;
+                cred.AccessToken = t ;
+
+                return cred ;
+            }
         }
     }
 }
