@@ -41,7 +41,6 @@ namespace UC.Common.Device
         public DeviceType DeviceType { get; }
         public DeviceLoadInfo LoadInfo { get; private set; }
         public bool IsReady { get; private set; }
-        public HookState HookState { get; private set; }
         public Contact OwnerContactInt { get; protected set; }
         public Contact OwnerContactExt { get; protected set; }
 
@@ -62,11 +61,7 @@ namespace UC.Common.Device
 
         public Contact CreateContact(ContactInfo info) => new Contact { Tel = info.Tel, DisplayName = info.DisplayName };
 
-        protected void ReadyState(bool ready, HookState hookState)
-        {
-            IsReady = ready;
-            HookState = hookState;
-        }
+        protected void ReadyState(bool ready, HookState hookState) => IsReady = ready;
     }
 
     public enum CallState { Unknown, Setup, Dialing, Ringing, Connected, Idle }
