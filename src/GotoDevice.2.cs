@@ -100,7 +100,7 @@ namespace Device.Goto
 			{
 				var isOutgoing = arg.Data.Direction == "Outgoing";
 				var callIdStr = arg.Data.LegId.ToString();
-				var callPeerId = isOutgoing ? arg.Data?.Caller.Number : arg.Data?.Callee.Number;
+				var callPeerId = isOutgoing ? arg.Data?.Callee.Number : arg.Data?.Caller.Number;
 				// Every call with no peer number shares the key "Unknown".
 				if (callPeerId.IsNullOrEmpty()) callPeerId = "Unknown";
 

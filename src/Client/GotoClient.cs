@@ -63,11 +63,10 @@ namespace Device.Goto.Client
 
         public Task<UserActivitiesDto> GetCallReports(string userId, string orgId)
         {
-            // The window ends now in UTC but starts one month back in local time. Both ends are
-            // formatted with the same format string, so the range is off by the local UTC offset,
-            // for example two hours at UTC+2.
+            // The window ends now in UTC and starts one month before that end. Both ends are
+            // formatted with the same format string, so both are sent as UTC.
             var end = DateTime.Now.ToUniversalTime();
-            var from = DateTime.Now.AddMonths(-1);
+            var from = end.AddMonths(-1);
             // Ids are concatenated into the path and query without escaping, so they must already
             // be URL-safe.
             return ExecuteWithAccessToken(v =>
@@ -80,9 +79,8 @@ namespace Device.Goto.Client
         public Task<CallHistoriesDto> GetCallHistory(string userId, string accountKey)
         {
             var end = DateTime.Now.ToUniversalTime();
-            // Same one-month window as GetCallReports, with the same mix of UTC end and local
-            // start.
-            var from = DateTime.Now.AddMonths(-1);
+            // Same one-month window as GetCallReports, both ends in UTC.
+            var from = end.AddMonths(-1);
             return ExecuteWithAccessToken(v => 
                 HttpClient.GetForResultAs<CallHistoriesDto>(
                     BaseUrl + Values.CallHistoriesStr + accountKey + Values.FromDate + from.ToString(Values.DateTimeFormat) + 

@@ -57,6 +57,25 @@ namespace Device.Goto.Tests
         }
 
         [Fact]
+        public async Task A_call_that_rings_during_a_connected_call_is_a_call_of_its_own()
+        {
+            await Device.KeepAlive();
+            await MakeCall("1002", "line-a1");
+            var bob = NextCall();
+            await Stub("/leg-1/answer");
+            NextCall();
+
+            await Stub("", new { from = "+15550199", name = "Carol Cole", lineId = "line-a1" });
+            var carol = NextCall();
+            Assert.NotEqual(bob.HostId, carol.HostId);
+
+            await Stub("/leg-2/hangup");
+            var gone = NextCall();
+            Assert.Equal((carol.HostId, CallState.Idle), (gone.HostId, gone.State));
+            Assert.Equal(CallState.Connected, Telephony.CallHub.GetCallById(bob.HostId)?.State);
+        }
+
+        [Fact]
         public async Task The_history_has_an_answered_and_a_missed_call()
         {
             await Device.KeepAlive();
