@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Device.Goto.Client.WsDTO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using UC.Common.Logging;
 using Websocket.Client;
 
 namespace Device.Goto.Client
@@ -43,8 +44,9 @@ namespace Device.Goto.Client
         public bool IsAlive => _websocketClient.IsRunning;
 
         /// <summary>
-        /// Non-JSON or non-object frames throw and are silently dropped. A null result is skipped
-        /// as well, so MessageHandler only ever sees a CallEventDto.
+        /// Non-JSON or non-object frames throw and are dropped, as is an exception from
+        /// MessageHandler; each is logged. A null result is skipped as well, so MessageHandler only
+        /// ever sees a CallEventDto.
         /// </summary>
         private void OnMessage(string message)
         {
@@ -59,9 +61,9 @@ namespace Device.Goto.Client
 
                 MessageHandler?.Invoke(obj);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // ignored
+                Logger.Exception(ex, Spec.Get().NAME, Spec.LogRes.DEVICE_GENERAL, 500);
             }
         }
 
