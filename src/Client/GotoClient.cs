@@ -14,8 +14,7 @@ namespace Device.Goto.Client
     public partial class GotoClient : IDisposable
     {
         /// <summary>
-        /// Target is about 223 words for this file. Base URL is prefixed to every request path
-        /// except the one read by GetMe.
+        /// Base URL is prefixed to every request path except the one read by GetMe.
         /// </summary>
         private readonly string _baseUrl;
         private readonly string _realtimeUrl;

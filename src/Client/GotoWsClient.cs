@@ -10,8 +10,8 @@ using Websocket.Client;
 namespace Device.Goto.Client
 {
     /// <summary>
-    /// Target is about 73 words for this file. Thin wrapper over one websocket. Automatic
-    /// reconnection is off, so callers check IsAlive and LastReceived and reconnect themselves.
+    /// Thin wrapper over one websocket. Automatic reconnection is off, so callers check IsAlive
+    /// and LastReceived and reconnect themselves.
     /// </summary>
     public class GotoWsClient
     {

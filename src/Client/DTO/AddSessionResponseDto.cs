@@ -3,8 +3,7 @@ using Newtonsoft.Json;
 namespace Device.Goto.Client.DTO
 {
     /// <summary>
-    /// Target is about 10 words for this file. The reply to AddLineSubscription, carrying only
-    /// request_valid.
+    /// The reply to AddLineSubscription, carrying only request_valid.
     /// </summary>
     public class AddSessionResponseDto
     {

@@ -3,9 +3,8 @@ using Newtonsoft.Json;
 namespace Device.Goto.Client.WsDTO
 {
     /// <summary>
-    /// Target is about 62 words for this file. Shape of one realtime websocket event. Unknown JSON
-    /// fields are ignored by the default Newtonsoft settings, and missing ones stay null or
-    /// default.
+    /// Shape of one realtime websocket event. Unknown JSON fields are ignored by the default
+    /// Newtonsoft settings, and missing ones stay null or default.
     /// </summary>
     public class CallEventDto
     {
