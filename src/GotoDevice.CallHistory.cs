@@ -23,50 +23,49 @@ namespace Device.Goto
 			{
 				return await Device.LockedState.ReaderLockForResult(async r =>
 				{
-					CallHistoriesDto agg = await r.Client.GetCallHistory(r.UserId, r.AccountDomain);
+					CallHistoriesDto callHistories = await r.Client.GetCallHistory(r.UserId, r.AccountKey);
 					// Legs are grouped by start time truncated to whole seconds (ticks /
 					// 10,000,000). For example, starts at 12:00:05.2 and 12:00:05.9 fall into one
 					// item.
-					return agg.Items.GroupBy(item => item.StartTime.Ticks / 10000000)
-						.Select(j =>
+					return callHistories.Items.GroupBy(item => item.StartTime.Ticks / 10000000)
+						.Select(legs =>
 						{
 							// The answered leg is preferred, otherwise the first one. Missed
 							// therefore means no leg in the group was answered.
-							var completeCalls = j.FirstOrDefault(item => item.AnswerTime.HasValue) ??
-												j.First();
-							var direction = completeCalls.Direction.Equals(Spec.Get().DIR_OUTGOING,
+							var leg = legs.FirstOrDefault(item => item.AnswerTime.HasValue) ?? legs.First();
+							var direction = leg.Direction.Equals(Spec.Get().DIR_OUTGOING,
 								StringComparison.OrdinalIgnoreCase)
 								? CallDirection.Outgoing
 								: CallDirection.Incoming;
-							bool missed = !completeCalls.AnswerTime.HasValue;
-							string nameObserved = completeCalls.Caller.Name;
-							string nameCalled = completeCalls.Callee.Name;
-							string numberObserved = completeCalls.Caller.Number;
-							string numberCalled = completeCalls.Callee.Number;
+							bool missed = !leg.AnswerTime.HasValue;
+							string callerName = leg.Caller.Name;
+							string calleeName = leg.Callee.Name;
+							string callerNumber = leg.Caller.Number;
+							string calleeNumber = leg.Callee.Number;
 
-							if (nameObserved == Spec.Get().UNKNOWN)
+							if (callerName == Spec.Get().UNKNOWN)
 							{
-								nameObserved = Utils.Unknown;
+								callerName = Utils.Unknown;
 							}
 
-							if (nameCalled == Spec.Get().UNKNOWN)
+							if (calleeName == Spec.Get().UNKNOWN)
 							{
-								nameCalled = Utils.Unknown;
+								calleeName = Utils.Unknown;
 							}
 
 							var callerContact = Device.CreateContact(
-								new ContactInfo(numberObserved, nameObserved, null));
+								new ContactInfo(callerNumber, callerName, null));
 							var calleeContact = Device.CreateContact(
-								new ContactInfo(numberCalled, nameCalled, null));
+								new ContactInfo(calleeNumber, calleeName, null));
 
 							// The item id is the chosen leg's id. Duration is read as
 							// milliseconds.
-							return new CallHistoryItem(completeCalls.LegId)
+							return new CallHistoryItem(leg.LegId)
 							{
 								Direction = direction,
 								IsAnswered = !missed,
-								Duration = TimeSpan.FromMilliseconds(completeCalls.Duration),
-								StartTimeUtc = completeCalls.StartTime.ToUniversalTime().DateTime,
+								Duration = TimeSpan.FromMilliseconds(leg.Duration),
+								StartTimeUtc = leg.StartTime.ToUniversalTime().DateTime,
 								CalledContact = calleeContact,
 								CallerContact = callerContact
 							};

@@ -99,7 +99,7 @@ namespace Device.Goto
 			internal void UpdateCall(CallEventDto arg)
 			{
 				var isOutgoing = arg.Data.Direction == "Outgoing";
-				var callIdStr = arg.Data.LegId.ToString();
+				var legId = arg.Data.LegId.ToString();
 				var callPeerId = isOutgoing ? arg.Data?.Callee.Number : arg.Data?.Caller.Number;
 				// Every call with no peer number shares the key "Unknown".
 				if (callPeerId.IsNullOrEmpty()) callPeerId = "Unknown";
@@ -121,7 +121,7 @@ namespace Device.Goto
 				{
 					if (call != null)
 					{
-						call.CallLegs.Remove(callIdStr);
+						call.CallLegs.Remove(legId);
 						if (!call.CallLegs.Any())
 						{
 							CallHub.RemoveCallByHostId(call.HostId, true);
@@ -175,7 +175,7 @@ namespace Device.Goto
 					Data = new GotoCall.StateObject
 					{
 						CallId = callPeerId,
-						LegId = callIdStr,
+						LegId = legId,
 						Participant = arg.Data.Participant
 					}
 				});

@@ -30,20 +30,20 @@ namespace Device.Goto
 			private readonly GotoWsClient m_ws;
 			private readonly string m_userId;
 			private readonly string m_organizationId;
-			private readonly string m_accountDomain;
+			private readonly string m_accountKey;
 			public GotoClient Client => m_client;
-			public GotoWsClient WbSocket => m_ws;
+			public GotoWsClient WebSocket => m_ws;
 			public string UserId => m_userId;
 			public string OrganizationId => m_organizationId;
-			public string AccountDomain => m_accountDomain;
+			public string AccountKey => m_accountKey;
 
-			public State(GotoClient client, GotoWsClient webSocket, string userId, string organizationId, string accountDomain)
+			public State(GotoClient client, GotoWsClient webSocket, string userId, string organizationId, string accountKey)
 			{
 				m_client = client;
 				m_ws = webSocket;
 				m_userId = userId;
 				m_organizationId = organizationId;
-				m_accountDomain = accountDomain;
+				m_accountKey = accountKey;
 			}
 
 			public Task ConfirmSubscriptionAsync()
@@ -54,7 +54,7 @@ namespace Device.Goto
 			public void Dispose()
 			{
 				Client?.Dispose();
-				WbSocket?.Dispose();
+				WebSocket?.Dispose();
 			}
 		}
 		/// <summary>
@@ -121,7 +121,7 @@ namespace Device.Goto
 					await r.Client.GetMe();
 					// Example: if the last message was 71 seconds ago, 71 > 70 and the link is
 					// treated as dead.
-					if ((DateTime.Now - r.WbSocket.LastReceived).TotalSeconds > KeepPeriodInSeconds)
+					if ((DateTime.Now - r.WebSocket.LastReceived).TotalSeconds > KeepPeriodInSeconds)
 					{
 						throw new Exception(Spec.Get().WS_CONNECTION_TIMEOUT);
 					}
@@ -143,11 +143,11 @@ namespace Device.Goto
 		{
 			GotoClient client = null;
 			GotoWsClient webSocket = null;
-			string userName = null;
+			string sessionId = null;
 			string organizationId = null;
-			string cloudDomain = null;
+			string accountKey = null;
 			string userId = null;
-			// The order matters: the session's user name is needed for the line subscription,
+			// The order matters: the session's id is needed for the line subscription,
 			// which is made before the websocket connects. On any failure both clients are
 			// disposed and the exception is rethrown, so the lock never holds a half-built state.
 			try
@@ -164,16 +164,16 @@ namespace Device.Goto
 				var line = lines.Items.FirstOrDefault();
 
 				var session = await client.CreateSession();
-				// The user name is the last segment of the session URL path, e.g.
+				// The session id is the last segment of the session URL path, e.g.
 				// "/v1/sessions/abc" gives "abc".
-				userName = session.Self.AbsolutePath.Split('/').Last();
+				sessionId = session.Self.AbsolutePath.Split('/').Last();
 				string lineId = line.Id;
 				organizationId = line.Organization.Id;
 				// Prefers the account whose display equals the PBX name, else the first account.
 				// This throws if there are no accounts.
-				cloudDomain = me.UrnScimSchemasExtensionGetGo10.Accounts.FirstOrDefault(r => r.Display == pbx.Name)?.Value ?? me.UrnScimSchemasExtensionGetGo10.Accounts.First().Value;
+				accountKey = me.UrnScimSchemasExtensionGetGo10.Accounts.FirstOrDefault(r => r.Display == pbx.Name)?.Value ?? me.UrnScimSchemasExtensionGetGo10.Accounts.First().Value;
 
-				await client.AddLineSubscription(userName, lineId, organizationId);
+				await client.AddLineSubscription(sessionId, lineId, organizationId);
 
 				var addr = session.Ws;
 				webSocket = new GotoWsClient(addr, OnWebsocketMessage);
@@ -203,7 +203,7 @@ namespace Device.Goto
 			});
 
 			OwnerContactExt = CreateContact(new ContactInfo(LoadInfo.ExternalTel, LoadInfo.OwnerName, null));
-			return new State(client, webSocket, userId, organizationId, cloudDomain);
+			return new State(client, webSocket, userId, organizationId, accountKey);
 		}
 
 		private async Task<AccessToken> RefreshTokenFromPreferences(AccessToken token)

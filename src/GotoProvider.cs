@@ -62,10 +62,10 @@ namespace Device.Goto
         {
             var oauthParams = GetOAuthParams() ;
 
-            var httpClient = HttpClientFactory.Default.CreateHttpClient( c =>
-                new HttpClientLoggingHandler2( c,
-                    c2 => DataLogger.Log( nameof(DeviceType.Goto), DataDirection.Send, c2 ),
-                    c2 => DataLogger.Log( nameof(DeviceType.Goto), DataDirection.Receive, c2 ) ) ) ;
+            var httpClient = HttpClientFactory.Default.CreateHttpClient( inner =>
+                new HttpClientLoggingHandler2( inner,
+                    text => DataLogger.Log( nameof(DeviceType.Goto), DataDirection.Send, text ),
+                    text => DataLogger.Log( nameof(DeviceType.Goto), DataDirection.Receive, text ) ) ) ;
             return new GotoClient( t, refreshTokenDelegate, oauthParams.AuthUrl, oauthParams.Csbid, httpClient, true ) ;
         }
 
@@ -84,14 +84,14 @@ namespace Device.Goto
             using ( var client = CreateClient( credentials.AccessToken ) )
             {
                 var me = await client.GetMe() ;
-                var uds = await client.GetUserData( me.UserName ) ;
+                var userData = await client.GetUserData( me.UserName ) ;
                 var lines = await client.GetLines() ;
                 // First throws if no line is flagged primary or the list is empty, which
                 // fails the whole profile request rather than returning a partial profile.
                 var line = lines.Items.First( e => e.Primary ) ;
                 // Only the last PBX of the tenant is used; with none, UserId stays null
                 // instead of throwing.
-                var pbx = uds.Data.Tenants.Pbxes.LastOrDefault() ;
+                var pbx = userData.Data.Tenants.Pbxes.LastOrDefault() ;
 
                 // Resolve the main DID from the line's region, or fall back to the branded default.
                 var extTel = _countryToMainDidMap.GetValueOrDefault( line.Region, null ) ;
@@ -129,12 +129,12 @@ namespace Device.Goto
                 // ToDictionary throws on two lines sharing an Id. Ordinal follows the order
                 // the service returns lines in, starting at 0.
                 didMap = lines.Items.ToDictionary( e => e.Id,
-                    c =>
+                    line =>
                     {
                         // Every line is treated as a landline, so the last constructor
                         // argument is always true.
-                        var subtitle = DeviceClass.Landline ;
-                        return new DialingEndpointInfo( c.Number, c.Id, c.Name, subtitle, subtitle == DeviceClass.Landline )
+                        var deviceClass = DeviceClass.Landline ;
+                        return new DialingEndpointInfo( line.Number, line.Id, line.Name, deviceClass, deviceClass == DeviceClass.Landline )
                         { Ordinal = index++ } ;
                     } ) ;
 

@@ -12,8 +12,8 @@ namespace Device.Goto.Client
         /// </summary>
         public static class Values
         {
-            public const string Autorization = "Authorization";
-            public const string Token = "Bearer";
+            public const string Authorization = "Authorization";
+            public const string Bearer = "Bearer";
             public static string MeStr { get; set; } = "https://api.getgo.com/identity/v1/Users/me";
             public const string ListLinesStr = "/users/v1/lines";
             public const string ListUserStr = "/users/v1/users?organizationId=";
@@ -26,7 +26,7 @@ namespace Device.Goto.Client
             public const string InitiateCallStr = "/calls/v2/calls";
             public const string CallHistoriesStr = "/call-history/v1/calls?accountKey=";
             public const string UserActivitiesStr = "/call-reports/v1/reports/user-activity/";
-            public const string WithAccountKey = "?organizationId=";
+            public const string WithOrganizationId = "?organizationId=";
             public const string FromDate = "&startTime=";
             public const string ToDate = "&endTime=";
             public const string EndOfUrl = "&pageSize=1000";

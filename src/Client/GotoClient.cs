@@ -51,14 +51,14 @@ namespace Device.Goto.Client
 
         /// <summary>
         /// Each request builds a fresh header dictionary holding one authorization entry, made from
-        /// the current token value v.
+        /// the current token value.
         /// </summary>
-        private static Dictionary<string, string> CreateHeader(string v) 
-            => DictionaryUtils.CreateStringDictionaryAndAdd(Values.Autorization, $"{Values.Token} {v}");
+        private static Dictionary<string, string> CreateHeader(string token) 
+            => DictionaryUtils.CreateStringDictionaryAndAdd(Values.Authorization, $"{Values.Bearer} {token}");
 
         public Task<InitiateCallResponseDto> InitiateCall(InitiateCallDto initiateCallDto)
-            => ExecuteWithAccessToken(v => 
-                HttpClient.PostJsonForResultAs<InitiateCallResponseDto>(BaseUrl + GotoClient.Values.InitiateCallStr, initiateCallDto, CreateHeader(v)));
+            => ExecuteWithAccessToken(token => 
+                HttpClient.PostJsonForResultAs<InitiateCallResponseDto>(BaseUrl + GotoClient.Values.InitiateCallStr, initiateCallDto, CreateHeader(token)));
 
         public Task<UserActivitiesDto> GetCallReports(string userId, string orgId)
         {
@@ -68,11 +68,11 @@ namespace Device.Goto.Client
             var from = end.AddMonths(-1);
             // Ids are concatenated into the path and query without escaping, so they must already
             // be URL-safe.
-            return ExecuteWithAccessToken(v =>
+            return ExecuteWithAccessToken(token =>
                 HttpClient.GetForResultAs<UserActivitiesDto>(
-                    BaseUrl + Values.UserActivitiesStr + userId + Values.WithAccountKey + orgId + Values.FromDate + 
+                    BaseUrl + Values.UserActivitiesStr + userId + Values.WithOrganizationId + orgId + Values.FromDate + 
                     from.ToString(Values.DateTimeFormat) + Values.ToDate + end.ToString(Values.DateTimeFormat) + 
-                    Values.EndOfUrl, CreateHeader(v)));
+                    Values.EndOfUrl, CreateHeader(token)));
         }
 
         public Task<CallHistoriesDto> GetCallHistory(string userId, string accountKey)
@@ -80,61 +80,61 @@ namespace Device.Goto.Client
             var end = DateTime.Now.ToUniversalTime();
             // Same one-month window as GetCallReports, both ends in UTC.
             var from = end.AddMonths(-1);
-            return ExecuteWithAccessToken(v => 
+            return ExecuteWithAccessToken(token => 
                 HttpClient.GetForResultAs<CallHistoriesDto>(
                     BaseUrl + Values.CallHistoriesStr + accountKey + Values.FromDate + from.ToString(Values.DateTimeFormat) + 
                     Values.ToDate + end.ToString(Values.DateTimeFormat) + Values.EndOfUrl,
-                    CreateHeader(v)));
+                    CreateHeader(token)));
         }
 
         public Task<ListLinesResponseDto> GetLines()
-            => ExecuteWithAccessToken(v =>
-                HttpClient.GetForResultAs<ListLinesResponseDto>(BaseUrl + Values.ListLinesStr, CreateHeader(v)));
+            => ExecuteWithAccessToken(token =>
+                HttpClient.GetForResultAs<ListLinesResponseDto>(BaseUrl + Values.ListLinesStr, CreateHeader(token)));
 
         public Task<ListUsersResponseDto> GetUsers(string orgId)
-            => ExecuteWithAccessToken(v =>
-                HttpClient.GetForResultAs<ListUsersResponseDto>(BaseUrl + Values.ListUserStr + orgId, CreateHeader(v)));
+            => ExecuteWithAccessToken(token =>
+                HttpClient.GetForResultAs<ListUsersResponseDto>(BaseUrl + Values.ListUserStr + orgId, CreateHeader(token)));
 
         public Task<MeDto> GetMe()
-            => ExecuteWithAccessToken(v =>
-                HttpClient.GetForResultAs<MeDto>(Values.MeStr, CreateHeader(v)));
+            => ExecuteWithAccessToken(token =>
+                HttpClient.GetForResultAs<MeDto>(Values.MeStr, CreateHeader(token)));
 
         public Task<UserDataResponseDto> GetUserData(string username)
-            => ExecuteWithAccessToken(v =>
+            => ExecuteWithAccessToken(token =>
                 HttpClient.GetForResultAs<UserDataResponseDto>(BaseUrl + Values.UserDataStr + username,
-                    CreateHeader(v)));
+                    CreateHeader(token)));
 
         public Task<object> GetIdentity(string username)
-            => ExecuteWithAccessToken(v => HttpClient.GetForResultAs<object>(BaseUrl + Values.IdentityStr + username,
-                CreateHeader(v)));
+            => ExecuteWithAccessToken(token => HttpClient.GetForResultAs<object>(BaseUrl + Values.IdentityStr + username,
+                CreateHeader(token)));
 
         public Task<LineExDto> GetLine(string pbxId, string lineId)
-            => ExecuteWithAccessToken(v => HttpClient.GetForResultAs<LineExDto>(BaseUrl + Values.PbxStr + pbxId + Values.LinesEnd + lineId,
-                CreateHeader(v)));
+            => ExecuteWithAccessToken(token => HttpClient.GetForResultAs<LineExDto>(BaseUrl + Values.PbxStr + pbxId + Values.LinesEnd + lineId,
+                CreateHeader(token)));
 
         public Task<OutboundDidDto> GetDid(string pbxId, string didId)
-            => ExecuteWithAccessToken(v =>
+            => ExecuteWithAccessToken(token =>
                 HttpClient.GetForResultAs<OutboundDidDto>(
-                    BaseUrl + Values.PbxStr + pbxId + Values.OutboundDidsEnd + didId, CreateHeader(v)));
+                    BaseUrl + Values.PbxStr + pbxId + Values.OutboundDidsEnd + didId, CreateHeader(token)));
 
         public Task<object> GetPbx(string pbxId)
-            => ExecuteWithAccessToken(v =>
+            => ExecuteWithAccessToken(token =>
                 HttpClient.GetForResultAs<object>(BaseUrl + Values.PbxOnlyStr + pbxId,
-                    CreateHeader(v)));
+                    CreateHeader(token)));
 
         /// <summary>
         /// Posts an empty JSON object as the body. The realtime host, not BaseUrl, serves sessions.
         /// </summary>
         public Task<CreateSessionDto> CreateSession() =>
-            ExecuteWithAccessToken(v =>
+            ExecuteWithAccessToken(token =>
                 HttpClient.PostJsonForResultAs<CreateSessionDto>(RealtimeUrl + Values.SessionStr,
-                    new object(), CreateHeader(v)));
+                    new object(), CreateHeader(token)));
 
         /// <summary>
         /// Sends a one-element array of subscriptions, so exactly one line is subscribed per call.
         /// </summary>
         public Task<AddSessionResponseDto> AddLineSubscription(string sessionId, string lineId, string organizationId) =>
-            ExecuteWithAccessToken(v =>
+            ExecuteWithAccessToken(token =>
                 HttpClient.PostJsonForResultAs<AddSessionResponseDto>(
                     RealtimeUrl + Values.SessionStr + sessionId + Values.AddSubscriptionStr, new []
                     {
@@ -149,7 +149,7 @@ namespace Device.Goto.Client
                                 Account = organizationId
                             }
                         }
-                    }, CreateHeader(v)));
+                    }, CreateHeader(token)));
 
         public RefreshTokenDelegate TokenRefresher => _tokenRefresher;
 
