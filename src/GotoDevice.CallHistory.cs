@@ -24,10 +24,9 @@ namespace Device.Goto
 				return await Device.LockedState.ReaderLockForResult(async r =>
 				{
 					CallHistoriesDto callHistories = await r.Client.GetCallHistory(r.UserId, r.AccountKey);
-					// Legs are grouped by start time truncated to whole seconds (ticks /
-					// 10,000,000). For example, starts at 12:00:05.2 and 12:00:05.9 fall into one
-					// item.
-					return callHistories.Items.GroupBy(item => item.StartTime.Ticks / 10000000)
+					// Legs are grouped by start time truncated to whole seconds. For example, starts
+					// at 12:00:05.2 and 12:00:05.9 fall into one item.
+					return callHistories.Items.GroupBy(item => item.StartTime.Ticks / TimeSpan.TicksPerSecond)
 						.Select(legs =>
 						{
 							// The answered leg is preferred, otherwise the first one. Missed
@@ -37,7 +36,6 @@ namespace Device.Goto
 								StringComparison.OrdinalIgnoreCase)
 								? CallDirection.Outgoing
 								: CallDirection.Incoming;
-							bool missed = !leg.AnswerTime.HasValue;
 							string callerName = leg.Caller.Name;
 							string calleeName = leg.Callee.Name;
 							string callerNumber = leg.Caller.Number;
@@ -63,7 +61,7 @@ namespace Device.Goto
 							return new CallHistoryItem(leg.LegId)
 							{
 								Direction = direction,
-								IsAnswered = !missed,
+								IsAnswered = leg.AnswerTime.HasValue,
 								Duration = TimeSpan.FromMilliseconds(leg.Duration),
 								StartTimeUtc = leg.StartTime.ToUniversalTime().DateTime,
 								CalledContact = calleeContact,

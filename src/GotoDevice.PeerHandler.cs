@@ -47,8 +47,7 @@ namespace Device.Goto
 			{
 				// ImAddress must be an absolute URI. Otherwise the Uri constructor throws
 				// UriFormatException, and null throws ArgumentNullException.
-				Uri uri = new Uri(peer.ImAddress);
-				return InnerFetchPeerProfileAsync(uri);
+				return InnerFetchPeerProfileAsync(new Uri(peer.ImAddress));
 			}
 
 			private Task<PeerProfile> InnerFetchPeerProfileAsync(Uri uri)

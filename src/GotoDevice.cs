@@ -152,7 +152,7 @@ namespace Device.Goto
 			// disposed and the exception is rethrown, so the lock never holds a half-built state.
 			try
 			{
-				var loginAccessToken = OAuthFlow.LoadTokenFromPreferences((Spec.Get().OAUTH_AUTH_STORE_ID));
+				var loginAccessToken = OAuthFlow.LoadTokenFromPreferences(Spec.Get().OAUTH_AUTH_STORE_ID);
 				client = GotoProvider.CreateClient(loginAccessToken, p => RefreshTokenFromPreferences(p));
 				var me = await client.GetMe();
 				var userData = await client.GetUserData(me.UserName);
@@ -167,16 +167,14 @@ namespace Device.Goto
 				// The session id is the last segment of the session URL path, e.g.
 				// "/v1/sessions/abc" gives "abc".
 				sessionId = session.Self.AbsolutePath.Split('/').Last();
-				string lineId = line.Id;
 				organizationId = line.Organization.Id;
 				// Prefers the account whose display equals the PBX name, else the first account.
 				// This throws if there are no accounts.
 				accountKey = me.UrnScimSchemasExtensionGetGo10.Accounts.FirstOrDefault(r => r.Display == pbx.Name)?.Value ?? me.UrnScimSchemasExtensionGetGo10.Accounts.First().Value;
 
-				await client.AddLineSubscription(sessionId, lineId, organizationId);
+				await client.AddLineSubscription(sessionId, line.Id, organizationId);
 
-				var addr = session.Ws;
-				webSocket = new GotoWsClient(addr, OnWebsocketMessage);
+				webSocket = new GotoWsClient(session.Ws, OnWebsocketMessage);
 				// Set before Connect so that events arriving as soon as the socket opens reach
 				// OnCallEvent.
 				webSocket.MessageHandler = OnCallEvent;

@@ -124,11 +124,10 @@ namespace Device.Goto
                 var lines = await client.GetLines() ;
 
                 var index = 0 ;
-                Dictionary<string, DialingEndpointInfo> didMap = null ;
 
                 // ToDictionary throws on two lines sharing an Id. Ordinal follows the order
                 // the service returns lines in, starting at 0.
-                didMap = lines.Items.ToDictionary( e => e.Id,
+                var didMap = lines.Items.ToDictionary( e => e.Id,
                     line =>
                     {
                         // Every line is treated as a landline, so the last constructor

@@ -58,7 +58,7 @@ namespace Device.Goto.Client
 
         public Task<InitiateCallResponseDto> InitiateCall(InitiateCallDto initiateCallDto)
             => ExecuteWithAccessToken(token => 
-                HttpClient.PostJsonForResultAs<InitiateCallResponseDto>(BaseUrl + GotoClient.Values.InitiateCallStr, initiateCallDto, CreateHeader(token)));
+                HttpClient.PostJsonForResultAs<InitiateCallResponseDto>(BaseUrl + Values.InitiateCallStr, initiateCallDto, CreateHeader(token)));
 
         public Task<UserActivitiesDto> GetCallReports(string userId, string orgId)
         {
